@@ -17,8 +17,8 @@ public class FadeIn : MonoBehaviour {
         alpha -= fadeSpeed * Time.deltaTime;
         alpha = Mathf.Clamp01( alpha );
 
-        // Uses the current GUI alpha in the red slot; only the last component sets fade alpha.
-        GUI.color = new Color( GUI.color.a, GUI.color.g, GUI.color.b, alpha );
+        // Keeps the current GUI colour; only the last component sets fade alpha.
+        GUI.color = new Color( GUI.color.r, GUI.color.g, GUI.color.b, alpha );
         GUI.depth = drawDepth;
         GUI.DrawTexture( new Rect( 0, 0, Screen.width, Screen.height ), fadeTexture );
 

@@ -24,7 +24,7 @@ public class FadeOut : MonoBehaviour {
             alpha = 1.0f;
         }
 
-        GUI.color = new Color( GUI.color.a, GUI.color.g, GUI.color.b, alpha );
+        GUI.color = new Color( GUI.color.r, GUI.color.g, GUI.color.b, alpha );
         GUI.depth = drawDepth;
         GUI.DrawTexture( new Rect( 0, 0, Screen.width, Screen.height ), fadeTexture );
 

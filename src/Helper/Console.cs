@@ -39,8 +39,8 @@ namespace Helper
         }
 
         /// <summary>
-        /// Equality uses only type and stack trace, so different messages sharing a stack trace
-        /// collapse into the first one's row.
+        /// Equality uses message, type and stack trace, so only repeats of one message collapse into
+        /// one row.
         /// </summary>
         private class ConsoleMessageComparer : EqualityComparer<ConsoleMessage>
         {
@@ -56,14 +56,18 @@ namespace Helper
                     return false;
                 }
 
+                if (message1.Message != message2.Message)
+                {
+                    return false;
+                }
+
                 return true;
             }
 
             public override int GetHashCode (ConsoleMessage message)
             {
                 int hash = 13;
-                // The hash also includes Message, so equal entries with different text usually
-                // hash apart and are counted separately.
+                // Hashes the same fields that Equals compares.
                 hash = (hash * 7) + message.Message.GetHashCode ();
                 hash = (hash * 7) + message.StackTrace.GetHashCode ();
                 hash = (hash * 7) + message.Type.GetHashCode ();

@@ -1,0 +1,11 @@
+using System;
+
+[Serializable]
+public class LevelSettings {
+    public string sceneName;
+    public bool unlocked;
+
+    public void Unlock() {
+        unlocked = true;
+    }
+}
