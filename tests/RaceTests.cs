@@ -262,6 +262,22 @@ public class RaceTests : SceneTest {
     }
 
     [Fact]
+    public void BrakeReleaseClearsTheBrakeOnceAfterItIsLetGo() {
+        InputProcessor input = new GameObject("Input").AddComponent<InputProcessor>();
+        CarControl car = new GameObject("Car").AddComponent<CarControl>();
+        Input.axes["Vertical"] = -0.5f;
+        Assert.False(input.processInput(car, false, true));
+        Assert.Equal(0.5f, car.brakeInput);
+
+        Input.axes["Vertical"] = 0f;
+        Assert.True(input.processInput(car, false, false));
+        Assert.Equal(0f, car.brakeInput);
+        car.brakeInput = 0.3f;
+        Assert.True(input.processInput(car, false, true));
+        Assert.Equal(0.3f, car.brakeInput);
+    }
+
+    [Fact]
     public void MenuButtonsLoadLevelsAndResumeTimeAndAudio() {
         Load().Pause();
         Engine.calls.Clear();
