@@ -216,7 +216,9 @@ namespace UnityEngine
             Collider[] triggers = Object.FindObjectsOfType<Collider>().Where(c => c.isTrigger).ToArray();
             foreach (Rigidbody body in bodies) {
                 Collider own = body.GetComponent<Collider>();
-                foreach (Collider trigger in own == null ? new Collider[0] : triggers) {
+                if (own == null)
+                    continue;
+                foreach (Collider trigger in triggers) {
                     bool touching = Vector3.Distance(own.transform.position, trigger.transform.position) < own.radius + trigger.radius;
                     if (!touching)
                         s_contacts.Remove((own, trigger));
