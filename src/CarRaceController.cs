@@ -157,7 +157,7 @@ public class CarRaceController : MonoBehaviour {
         }
         if(m_respawnTimer < 0.5) {
             Waypoint closest = GetClosestWaypoint();
-            transform.root.position = closest.Position;
+            transform.root.position = closest.Position + Vector3.up;
             transform.root.rotation = closest.transform.rotation;
             transform.root.rigidbody.velocity = Vector3.zero;
             m_respawnTimer = 10f;
@@ -260,9 +260,9 @@ public class CarRaceController : MonoBehaviour {
             m_extraSteer = -rightRayCastHit.distance / 7;
         }
 
-        // An obstacle straight ahead forces light brake 0.2 and stores the previous brake value.
+        // An obstacle straight ahead forces light brake 0.2; m_brakeValue keeps the brake to go back
+        // to once the way is clear.
         if(Physics.Raycast(m_wheelTransform.position, m_wheelTransform.forward, 5, m_obstaclesLayer)) {
-            m_brakeValue = m_controller.brakeInput;
             m_controller.brakeInput = 0.2f;
             Debug.DrawRay(m_wheelTransform.position, m_wheelTransform.forward * 5, Color.red, 0.1f);
         }
@@ -270,8 +270,7 @@ public class CarRaceController : MonoBehaviour {
             Vector3 waypointPos = waypointWithOffset - m_wheelTransform.position;
             Vector3 nextWaypointPos = m_nextWaypoint.NextWaypoint.Position - waypointWithOffset;
             float dot = Vector3.Dot(waypointPos.normalized,nextWaypointPos.normalized);
-            m_brakeValue = 1.0f - dot;
-            m_controller.brakeInput = m_brakeValue;
+            m_controller.brakeInput = 1.0f - dot;
         }
         else {
             m_controller.brakeInput = m_brakeValue;

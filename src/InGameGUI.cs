@@ -76,7 +76,7 @@ public class InGameGUI : MonoBehaviour {
     void Update () {
         if(Input.GetKeyDown(KeyCode.Escape)) {
             if(m_gameState == GameState.Over) {
-                Application.LoadLevel(m_homeLevel);
+                OnHomeClicked();
             }
             else {
                 Pause();

@@ -89,8 +89,12 @@ public class RaceTests : SceneTest {
         rock.transform.position = new Vector3(0, 0, 23);
         Frames(1);
         Assert.Equal(0.2f, control.brakeInput);
+        Frames(1);
+        rock.transform.position = new Vector3(0, 0, -30);
+        Frames(1);
+        Assert.Equal(0f, control.brakeInput);
 
-        Frames(460);
+        Frames(458);
         Assert.Equal(20f, car.transform.position.z);
         Frames(20);
         Assert.Equal(30f, car.transform.position.z, 3);
@@ -113,6 +117,14 @@ public class RaceTests : SceneTest {
         car.ExitBrakeSmall();
         Frames(1);
         Assert.Equal(0f, control.brakeInput);
+
+        // The predicted brake follows the turn ahead: none where the way in lines up with the next leg.
+        car.m_predictBrakingFromDot = true;
+        Frames(1);
+        Assert.Equal(1.31f, control.brakeInput, 2);
+        car.transform.position = new Vector3(-9.51f, 0, 33.09f);
+        Frames(1);
+        Assert.Equal(0f, control.brakeInput, 2);
     }
 
     [Fact]
@@ -232,9 +244,12 @@ public class RaceTests : SceneTest {
         Assert.Equal("AdmobAd.HideBannerAd()", Engine.calls.Last());
 
         Win("Race1");
+        FramesUntil(() => m_gui.m_pauseMenuContainer.activeSelf);
         Input.keysDown.Add(KeyCode.Escape);
         Frames(1);
         Assert.Equal("Menu", Application.loadedLevelName);
+        Assert.Equal(1, Time.timeScale);
+        Assert.False(AudioListener.pause);
     }
 
     [Fact]
