@@ -56,9 +56,9 @@ public class InGameGUI : MonoBehaviour {
         
         Time.timeScale = 1;
         // The race starts only when this flash ends, through OnFlashSpriteEnded.
-        FlashSprite flashSrpite = m_readySprite.AddComponent<FlashSprite>();
-        flashSrpite.OnFlashSpriteEnded += new FlashSprite.FlashSpriteEndedHandler(OnFlashSpriteEnded);
-        flashSrpite.Duration = 4f;
+        FlashSprite flashSprite = m_readySprite.AddComponent<FlashSprite>();
+        flashSprite.OnFlashSpriteEnded += new FlashSprite.FlashSpriteEndedHandler(OnFlashSpriteEnded);
+        flashSprite.Duration = 4f;
     }   
     
     private void StartRace() {
@@ -67,9 +67,7 @@ public class InGameGUI : MonoBehaviour {
         NGUITools.SetActive(m_brakeButton, true);
         
         for (int i = 0; i < m_raceControllers.Length; i++)  {
-            CarRaceController crController = m_raceControllers[i];
-
-            crController.StartRacing();
+            m_raceControllers[i].StartRacing();
         }
     }
 
@@ -175,9 +173,7 @@ public class InGameGUI : MonoBehaviour {
     
     private void StopRace(bool didUserWin) {
         for (int i = 0; i < m_raceControllers.Length; i++)  {
-            CarRaceController crController = m_raceControllers[i];
-
-            crController.StopRacing();
+            m_raceControllers[i].StopRacing();
         }
 
         GameObject resultSprite;
@@ -198,9 +194,9 @@ public class InGameGUI : MonoBehaviour {
         NGUITools.SetActive(m_nextLevelButton, didUserWin && nextLevel != null);
         NGUITools.SetActive(resultSprite, true);
 
-        FlashSprite flashSrpite = resultSprite.AddComponent<FlashSprite>();
-        flashSrpite.OnFlashSpriteEnded += new FlashSprite.FlashSpriteEndedHandler(OnFlashSpriteEnded);
-        flashSrpite.Duration = 4f;
+        FlashSprite flashSprite = resultSprite.AddComponent<FlashSprite>();
+        flashSprite.OnFlashSpriteEnded += new FlashSprite.FlashSpriteEndedHandler(OnFlashSpriteEnded);
+        flashSprite.Duration = 4f;
     }
     
     /// <summary>
