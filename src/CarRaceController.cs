@@ -37,7 +37,7 @@ public class CarRaceController : MonoBehaviour {
         get { return m_distanceToNextWaypoint; }
     }
 
-    public int Waypoint
+    public int WaypointsPassed
     {
         get { return m_waypointsPassed; }
     }

@@ -247,10 +247,10 @@ public class InGameGUI : MonoBehaviour {
     /// More waypoints passed ranks first; on a tie the car closer to its next waypoint leads.
     /// </summary>
     private int Compare(CarRaceController controller, CarRaceController otherController) {
-        if(controller.Waypoint > otherController.Waypoint) {
+        if(controller.WaypointsPassed > otherController.WaypointsPassed) {
             return -1;
         }
-        else if(controller.Waypoint < otherController.Waypoint) {
+        else if(controller.WaypointsPassed < otherController.WaypointsPassed) {
             return 1;
         }
         else if(controller.DistanceToWaypoint > otherController.DistanceToWaypoint) {

@@ -138,7 +138,7 @@ public class RaceTests : SceneTest {
         CarControl control = player.GetComponent<CarControl>();
         Assert.Equal(5f / Scenes.Radius, control.steerInput);
         Assert.Equal(1f, control.motorInput);
-        Assert.Equal(1, player.Waypoint);
+        Assert.Equal(1, player.WaypointsPassed);
         Assert.Equal("Laps 1/4   Pos 1st/3", m_gui.m_guiLabel.text);
     }
 
@@ -149,11 +149,11 @@ public class RaceTests : SceneTest {
         CarRaceController player = Car("PlayerCar");
         player.transform.position = Object.FindObjectsOfType<Waypoint>().First(w => w.name == "Waypoint3").Position;
         Frames(1);
-        Assert.Equal(0, player.Waypoint);
+        Assert.Equal(0, player.WaypointsPassed);
 
         player.transform.position = new Vector3(0, 0, 30);
         Frames(1);
-        Assert.Equal(1, player.Waypoint);
+        Assert.Equal(1, player.WaypointsPassed);
 
         Collider respawn = new GameObject("RespawnCollider").AddComponent<Collider>();
         respawn.isTrigger = true;
