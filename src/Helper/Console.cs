@@ -93,7 +93,7 @@ namespace Helper
         private Rect m_windowSize;
         private GUIContent m_clearLabel;
         private GUIContent m_collapseLabel;
-        private GUIContent m_console;
+        private GUIContent m_consoleLabel;
         private Vector2 m_scrollPos;
 
         private void OnEnable ()
@@ -112,7 +112,7 @@ namespace Helper
         {
             // Window fills the screen inset by MARGIN on each side, sized once at Awake.
             this.m_windowSize = new Rect (MARGIN, MARGIN, Screen.width - (2 * MARGIN), Screen.height - (2 * MARGIN));
-            this.m_console = new GUIContent ("Open", "Open or close the console.");
+            this.m_consoleLabel = new GUIContent ("Open", "Open or close the console.");
             this.m_clearLabel = new GUIContent ("Clear", "Clear the console.");
             this.m_collapseLabel = new GUIContent ("Collapse", "Hide repeated messages.");
             this.m_consoleEntries = new List<ConsoleMessage> ();
@@ -125,16 +125,16 @@ namespace Helper
             if (Input.GetKeyDown (this.m_key))
             {
                 this.m_displayConsole = !this.m_displayConsole;
-                this.m_console.text = this.m_displayConsole ? "Close" : "Open";
+                this.m_consoleLabel.text = this.m_displayConsole ? "Close" : "Open";
             }
         }
 
         private void OnGUI () 
         {
-            if (GUILayout.Button (this.m_console))
+            if (GUILayout.Button (this.m_consoleLabel))
             {
                 this.m_displayConsole = !this.m_displayConsole;
-                this.m_console.text = this.m_displayConsole ? "Close" : "Open";
+                this.m_consoleLabel.text = this.m_displayConsole ? "Close" : "Open";
             }
 
             if (!this.m_displayConsole)
