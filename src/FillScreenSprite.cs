@@ -12,7 +12,7 @@ public class FillScreenSprite : MonoBehaviour {
         float screenHeight = upperRightCorner.y - bottomLeftCorner.y;
         float screenWidth = upperRightCorner.x - bottomLeftCorner.x;
 
-        SpriteRenderer spriteR = (SpriteRenderer)this.renderer;
+        Renderer spriteR = this.renderer;
         float spriteWidth = spriteR.bounds.extents.x*2;
         float spriteHeight = spriteR.bounds.extents.y*2;
 
