@@ -156,10 +156,7 @@ public class CarRaceController : MonoBehaviour {
             m_respawnTimer = 10f;
         }
         if(m_respawnTimer < 0.5) {
-            Waypoint closest = GetClosestWaypoint();
-            transform.root.position = closest.Position + Vector3.up;
-            transform.root.rotation = closest.transform.rotation;
-            transform.root.rigidbody.velocity = Vector3.zero;
+            Respawn();
             m_respawnTimer = 10f;
         }
     }
